@@ -1,0 +1,28 @@
+using Wpf.Ui.Appearance;
+using Miteren.Views.Services;
+using Components = Miteren.ViewModels.Pages;
+
+namespace Miteren.Views.Pages
+{
+    /// <summary>
+    /// Interaction logic for PerformancePage.xaml
+    /// </summary>
+    public partial class PerformancePage : System.Windows.Controls.Page
+    {
+        public PerformancePage()
+        {
+            InitializeComponent();
+            // This singleton view model is shared with PerformanceSettingPage, so both pages show
+            // the same state.
+            DataContext = Components.PerformanceViewModel.Instance;
+            // Re-applies the current theme with Mica each time the page is constructed.
+            ApplicationThemeManager.Apply(ApplicationThemeManager.GetAppTheme(), Wpf.Ui.Controls.WindowBackdropType.Mica, true);
+        }
+
+        private void ButtonPerformanceSettings_Clicked(object sender, System.Windows.RoutedEventArgs e)
+        {
+            // With hierarchy, a back navigation from the settings page returns here.
+            MiteRenService.NavigationService.NavigateWithHierarchy(typeof(Pages.PerformanceSettingPage));
+        }
+    }
+}
