@@ -38,6 +38,8 @@ public partial class App
         {
             Views.Windows.MainWindow.ShowMiteRen();
         }
+        // The shared timer ticks on the thread that creates it, so it starts here on the UI thread.
+        TickManager.Initialize();
         // Initialize runs on a worker thread, so its UI work has to go through the dispatcher.
         Task.Run(() => Initialize(e));
     }
@@ -47,7 +49,7 @@ public partial class App
         PipeTool.StartServer();
 
         MiteRenSetting.Initialize();
-        if (MiteRenSetting.Device == MiteRenDevices.Unknown)
+        if (MiteRenSetting.Device == MiteRenSetting.DeviceType.Other)
         {
             System.Windows.MessageBox.Show("当前主机并非示例主机，部分功能将被禁用");
         }
@@ -62,19 +64,19 @@ public partial class App
             // save.
             if (e.Args[0] == "1")
             {
-                Properties.Settings.Default.currentLanguage = 0;
+                Miteren.Properties.Settings.Default.currentLanguage = 0;
             }
             else if (e.Args[0] == "2")
             {
-                Properties.Settings.Default.currentLanguage = 1;
+                Miteren.Properties.Settings.Default.currentLanguage = 1;
             }
-            Properties.Settings.Default.IsInted = true;
-            Properties.Settings.Default.Save();
+            Miteren.Properties.Settings.Default.IsInted = true;
+            Miteren.Properties.Settings.Default.Save();
         }
         Application.Current.Dispatcher.Invoke(() =>
         {
-            LanguageManager.Apply((ApplicationLanguage)Properties.Settings.Default.currentLanguage);
-            ApplicationThemeManager.Apply((ApplicationTheme)Properties.Settings.Default.currentTheme, WindowBackdropType.Mica, true);
+            LanguageManager.Apply((ApplicationLanguage)Miteren.Properties.Settings.Default.currentLanguage);
+            ApplicationThemeManager.Apply((ApplicationTheme)Miteren.Properties.Settings.Default.currentTheme, WindowBackdropType.Mica, true);
         });
         _initialized = true;
     }
@@ -102,6 +104,7 @@ public partial class App
             FnKeysManager.Free();
             KeyBoardManager.Free();
             PerformanceManager.Free();
+            TickManager.Free();
             // Fans and LEDs are reset after the managers are freed, and OlsFree stays last, after
             // every other OlsControll call.
             OlsControll.SetFanSpeedAutoMiteren();

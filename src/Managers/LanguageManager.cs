@@ -4,6 +4,14 @@ using System.Windows;
 
 namespace Miteren.Managers
 {
+    public enum ApplicationLanguage
+    {
+        Chinese = 0,
+        English = 1,
+    }
+
+    public delegate void LanguageChangedEvent(ApplicationLanguage currentLanguage);
+
     /// <summary>
     /// Swaps the language ResourceDictionary merged into application resources. Find reads strings
     /// from those resources.

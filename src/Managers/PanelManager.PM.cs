@@ -10,6 +10,13 @@ using System.Linq;
 
 namespace Miteren.Managers;
 
+public enum PowerMode
+{
+    Smart = 0,
+    Professional = 1,
+    Silent = 2,
+}
+
 internal partial class PerformanceManager
 {
     private static bool _needChangeTdp = false;

@@ -1,10 +1,11 @@
 using System;
+using Miteren.Drivers;
 
 namespace Miteren.Tools
 {
     /// <summary>
     /// Talks to the embedded controller through the port pair 0x4E/0x4F. Every public call does
-    /// nothing when the configured device is OtherTransverse. Every port access needs the ols that
+    /// nothing when the configured device is Other. Every port access needs the ols that
     /// OlsInit sets.
     /// </summary>
     internal class OlsControll
@@ -21,7 +22,7 @@ namespace Miteren.Tools
         public static object lockObject = new object();
         public static float ReadFanSpeedMiteren()
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return 0.0f;
 
             // Address 0x0218 gives the high byte and 0x0219 the low byte. For example, 0x0A and
@@ -33,7 +34,7 @@ namespace Miteren.Tools
         }
         public static void SetFanSpeedMiteren(byte speedData)
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
             // Address 0x0F02 takes 0x6C before the speed byte goes to 0x1809.
@@ -43,14 +44,14 @@ namespace Miteren.Tools
         }
         public static void SetFanSpeedAutoMiteren()
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
             ECRamWrite4E4F(0x0F02, (byte)0x00);
         }
         public static void ECRamWrite4E4F(ushort address, byte data)
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
             if (ols == null)
@@ -97,7 +98,7 @@ namespace Miteren.Tools
         }
         public static byte ECRamRead4E4F(ushort address)
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return 0;
 
             if (ols == null)
@@ -213,7 +214,7 @@ namespace Miteren.Tools
         }
         public static void LedOn(int KeyNum)
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
             // Only keys 1 and 2 map to addresses (0x04A0 and 0x04A1); any other number does
@@ -232,7 +233,7 @@ namespace Miteren.Tools
         }
         public static void LedOff(int KeyNum)
         {
-            if (Miteren.Settings.MiteRenSetting.Device == Settings.HardwareType.OtherTransverse)
+            if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
             switch (KeyNum)

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Miteren.Resources;
 using Miteren.Settings;
 using Miteren.Tools;
 using Miteren.ViewModels.Pages;

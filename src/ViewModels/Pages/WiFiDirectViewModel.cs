@@ -1,7 +1,6 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Miteren.Managers;
-using Miteren.Resources;
 using Miteren.Views.Services;
 using System.Windows;
 using Wpf.Ui.Appearance;

@@ -4,6 +4,7 @@ using System.Windows;
 using Wpf.Ui.Controls;
 using Wpf.Ui.Appearance;
 using Miteren.ViewModels.Windows;
+using Miteren.Views.Models;
 using Miteren.Managers;
 
 namespace Miteren.Views.Windows
@@ -48,6 +49,15 @@ namespace Miteren.Views.Windows
             Services.MiteRenService.ContentDialogService.SetDialogHost(RootContentDialog);
 
             RootNavigation.Navigate(typeof(Pages.PerformancePage));
+            viewModel.SetBreadcrumbItems(new BreadcrumbItem(Performance, RootNavigation));
+        }
+
+        /// <summary>
+        /// A menu pick starts the breadcrumb trail afresh at its page.
+        /// </summary>
+        private void NavigationViewItem_Click(object sender, RoutedEventArgs e)
+        {
+            viewModel.SetBreadcrumbItems(new BreadcrumbItem((NavigationViewItem)sender, RootNavigation));
         }
 
         private void MainWindow_Closing(object sender, CancelEventArgs e)

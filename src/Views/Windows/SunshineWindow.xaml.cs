@@ -1,7 +1,6 @@
 using Miteren.ViewModels.Windows;
 using System.Windows;
 using Wpf.Ui;
-using Wpf.Ui.Abstractions.Controls;
 using Wpf.Ui.Controls;
 
 namespace Miteren.Views.Windows
