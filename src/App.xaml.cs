@@ -99,6 +99,7 @@ public partial class App
         {
             PipeTool.Free();
             ConsoleLogHelper.CloseConsole();
+            TrayManager.Free();
             WiFiDirectManager.Free();
             CombinationKeyManager.Free();
             FnKeysManager.Free();

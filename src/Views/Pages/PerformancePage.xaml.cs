@@ -1,5 +1,7 @@
 using Wpf.Ui.Appearance;
 using Miteren.Views.Services;
+using Miteren.ViewModels.Windows;
+using Miteren.Views.Models;
 using Components = Miteren.ViewModels.Pages;
 
 namespace Miteren.Views.Pages
@@ -21,8 +23,10 @@ namespace Miteren.Views.Pages
 
         private void ButtonPerformanceSettings_Clicked(object sender, System.Windows.RoutedEventArgs e)
         {
-            // With hierarchy, a back navigation from the settings page returns here.
-            MiteRenService.NavigationService.NavigateWithHierarchy(typeof(Pages.PerformanceSettingPage));
+            // The new breadcrumb entry navigates with hierarchy, so a back navigation from the
+            // settings page returns here.
+            var rootNavigation = ((Windows.MainWindow)System.Windows.Application.Current.MainWindow).RootNavigation;
+            MainViewModel.Instance.AddBreadcrumbItems(new BreadcrumbItem("PerformanceSetting", typeof(Pages.PerformanceSettingPage), rootNavigation));
         }
     }
 }
