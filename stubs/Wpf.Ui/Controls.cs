@@ -3,6 +3,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
+using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Markup;
 using System.Windows.Media;
@@ -45,8 +46,15 @@ namespace Wpf.Ui.Controls
     {
     }
 
+    /// <summary>
+    /// Takes the control brush, so the theme reaches it.
+    /// </summary>
     public class Button : System.Windows.Controls.Button
     {
+        public Button()
+        {
+            SetResourceReference(BackgroundProperty, SystemColors.ControlBrushKey);
+        }
     }
 
     public class TextBlock : System.Windows.Controls.TextBlock
@@ -92,6 +100,7 @@ namespace Wpf.Ui.Controls
 
         public NavigationViewItem()
         {
+            SetResourceReference(BackgroundProperty, SystemColors.ControlBrushKey);
             HorizontalContentAlignment = HorizontalAlignment.Left;
             Padding = new Thickness(12, 8, 12, 8);
             Margin = new Thickness(0, 2, 0, 2);
@@ -146,7 +155,10 @@ namespace Wpf.Ui.Controls
             if (pageType == null)
                 return false;
             current = pageType;
-            return frame.Navigate(Activator.CreateInstance(pageType));
+            var page = (FrameworkElement)Activator.CreateInstance(pageType);
+            // A frame passes no inherited values to its page, so the page takes the theme's text brush.
+            page.SetResourceReference(TextElement.ForegroundProperty, SystemColors.WindowTextBrushKey);
+            return frame.Navigate(page);
         }
     }
 
@@ -179,6 +191,7 @@ namespace Wpf.Ui.Controls
         {
             base.PrepareContainerForItemOverride(element, item);
             var button = (System.Windows.Controls.Button)element;
+            button.SetResourceReference(BackgroundProperty, SystemColors.ControlBrushKey);
             button.Margin = new Thickness(0, 0, 8, 0);
             button.Padding = new Thickness(8, 2, 8, 2);
             button.Command = Command;
