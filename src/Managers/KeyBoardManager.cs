@@ -135,11 +135,7 @@ namespace Miteren.Managers
 
         public static void Free()
         {
-            if (hookId != 0)
-            {
-                KeyBoardHelper.UnhookWindowsHookEx(hookId);
-                hookId = 0;
-            }
+            KeyBoardHelper.ReleaseHook(ref hookId);
             Status = BlueToothKeyBoardStatus.Close;
         }
     }

@@ -94,13 +94,12 @@ namespace Wpf.Ui.Controls
     /// <summary>
     /// A menu page entry: picking it shows its page in the NavigationView that holds it.
     /// </summary>
-    public class NavigationViewItem : System.Windows.Controls.Button
+    public class NavigationViewItem : Button
     {
         public Type TargetPageType { get; set; }
 
         public NavigationViewItem()
         {
-            SetResourceReference(BackgroundProperty, SystemColors.ControlBrushKey);
             HorizontalContentAlignment = HorizontalAlignment.Left;
             Padding = new Thickness(12, 8, 12, 8);
             Margin = new Thickness(0, 2, 0, 2);
@@ -185,13 +184,12 @@ namespace Wpf.Ui.Controls
 
         protected override bool IsItemItsOwnContainerOverride(object item) => false;
 
-        protected override DependencyObject GetContainerForItemOverride() => new System.Windows.Controls.Button();
+        protected override DependencyObject GetContainerForItemOverride() => new Button();
 
         protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
         {
             base.PrepareContainerForItemOverride(element, item);
-            var button = (System.Windows.Controls.Button)element;
-            button.SetResourceReference(BackgroundProperty, SystemColors.ControlBrushKey);
+            var button = (Button)element;
             button.Margin = new Thickness(0, 0, 8, 0);
             button.Padding = new Thickness(8, 2, 8, 2);
             button.Command = Command;
