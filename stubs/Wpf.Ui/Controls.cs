@@ -227,7 +227,8 @@ namespace Wpf.Ui.Controls
     {
         public static readonly DependencyProperty ValueProperty =
             DependencyProperty.Register(nameof(Value), typeof(double?), typeof(NumberBox),
-                new PropertyMetadata(null, (d, e) => ((NumberBox)d).ShowValue(), (d, v) => ((NumberBox)d).Clamp((double?)v)));
+                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
+                    (d, e) => ((NumberBox)d).ShowValue(), (d, v) => ((NumberBox)d).Clamp((double?)v)));
 
         public static readonly DependencyProperty MinimumProperty =
             DependencyProperty.Register(nameof(Minimum), typeof(double), typeof(NumberBox),
