@@ -16,6 +16,7 @@
 #define EXPORT __declspec(dllexport)
 #define WM_TRAYICON (WM_APP + 1)
 #define MAX_MENU 16
+#define WINDOW_CLASS "MiterenTrayWindow"
 
 typedef void (*TrayCallback)(void);
 
@@ -97,9 +98,9 @@ EXPORT void __cdecl InitTray(void)
 
     windowClass.lpfnWndProc = TrayWindowProc;
     windowClass.hInstance = GetModuleHandleA(NULL);
-    windowClass.lpszClassName = "MiterenTrayWindow";
+    windowClass.lpszClassName = WINDOW_CLASS;
     RegisterClassA(&windowClass);
-    window = CreateWindowExA(0, windowClass.lpszClassName, tooltip, WS_OVERLAPPED, 0, 0, 0, 0,
+    window = CreateWindowExA(0, WINDOW_CLASS, tooltip, WS_OVERLAPPED, 0, 0, 0, 0,
                              NULL, NULL, windowClass.hInstance, NULL);
 
     menu = CreatePopupMenu();
@@ -189,5 +190,5 @@ EXPORT void __cdecl ExitTray(void)
     DestroyWindow(window);
     DestroyMenu(menu);
     DestroyIcon(icon);
-    UnregisterClassA("MiterenTrayWindow", GetModuleHandleA(NULL));
+    UnregisterClassA(WINDOW_CLASS, GetModuleHandleA(NULL));
 }
