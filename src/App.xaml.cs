@@ -40,8 +40,17 @@ public partial class App
         }
         // The shared timer ticks on the thread that creates it, so it starts here on the UI thread.
         TickManager.Initialize();
-        // Initialize runs on a worker thread, so its UI work has to go through the dispatcher.
-        Task.Run(() => Initialize(e));
+        // Initialize runs on a worker thread, so its UI work has to go through the dispatcher. A
+        // failed step is logged, and the cleanup on exit still frees what did start.
+        try
+        {
+            await Task.Run(() => Initialize(e));
+        }
+        catch (Exception ex)
+        {
+            ConsoleLogHelper.WriteError(ex.ToString());
+            _initialized = true;
+        }
     }
 
     private void Initialize(StartupEventArgs e)

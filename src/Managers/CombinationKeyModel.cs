@@ -116,8 +116,8 @@ namespace Miteren.Managers
 
         /// <summary>
         /// Modifiers go down before the key, and Up releases them in reverse, so the key is seen
-        /// with its modifiers held. A key missing from KeyMap throws, and the exception is only
-        /// logged.
+        /// with its modifiers held. A key missing from KeyMap throws before anything is pressed, and
+        /// the exception is only logged.
         /// </summary>
         public void Down()
         {
@@ -135,6 +135,7 @@ namespace Miteren.Managers
                 if (key == "")
                     return;
                 Tools.ConsoleLogHelper.WriteLine(ToString());
+                var keyCode = Tools.MiteRenTools.KeyMap[key];
 
                 if (ctrl == 1)/*按下Ctrl*/           
                     Tools.MiteRenTools.PressKey(Tools.MiteRenTools.KeyMap["CONTROL"]);
@@ -144,7 +145,7 @@ namespace Miteren.Managers
                     Tools.MiteRenTools.PressKey(Tools.MiteRenTools.KeyMap["ALT"]);
 
                 /*按下按键*/
-                Tools.MiteRenTools.PressKey(Tools.MiteRenTools.KeyMap[key]);
+                Tools.MiteRenTools.PressKey(keyCode);
             }
             catch (Exception e)
             {

@@ -41,9 +41,9 @@ namespace Miteren.Managers
                 }
 
                 var resources = Application.Current.Resources;
-                // Removes the first merged dictionary whose source contains the current culture
-                // name before adding the new one.
-                var dict = resources.MergedDictionaries.FirstOrDefault(dict => dict.Source != null && dict.Source.OriginalString.Contains(CultureInfo.CurrentCulture.Name));
+                // Removes the language dictionary merged before (App.xaml's or the last Apply's)
+                // before adding the new one.
+                var dict = resources.MergedDictionaries.FirstOrDefault(dict => dict.Source != null && dict.Source.OriginalString.Contains("Language/Language."));
                 if (dict != null)
                     resources.MergedDictionaries.Remove(dict);
 

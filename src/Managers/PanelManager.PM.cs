@@ -53,11 +53,12 @@ internal partial class PerformanceManager
             // TDP limits, and TickThread applies the new TDP within about a second.
             if (value != _pm)
             {
-                _needChangeTdp = true;
                 _pm = value;
                 Properties.Settings.Default.powerMode = (int)value;
                 Properties.Settings.Default.Save();
                 CheckSetting();
+                // Flagged after the rebuild, so TickThread never applies the old mode's limits.
+                _needChangeTdp = true;
                 PerformanceViewModel.Instance.pm = value;
             }
         }
@@ -137,7 +138,9 @@ internal partial class PerformanceManager
             Thread.Sleep(30000);
             lock (lockObject)
             {
-                CreateHardwareComputer();
+                // Free may have run during the sleep; then no new computer is opened.
+                if (IsRuning)
+                    CreateHardwareComputer();
             }
         }
     }
@@ -184,7 +187,9 @@ internal partial class PerformanceManager
         {
             lock (lockObject)
             {
-                CheckComputerFanSpeed();
+                // Once Free holds the lock, no manual speed is written any more.
+                if (IsRuning)
+                    CheckComputerFanSpeed();
             }
             Thread.Sleep(1000);
         }
@@ -264,8 +269,8 @@ internal partial class PerformanceManager
             curFanSpeed = Math.Round(curFanSpeed);
         }
 
-        // Moves _FanState to the last curve point below the current temperature. _FanState is not
-        // reset between calls.
+        // Moves _FanState to the last curve point below the current temperature, or point 0.
+        _FanState = 0;
         for (int i = 0; i < MiteRenSetting.Temperatures.Length; i++)
         {
             if (MiteRenSetting.Temperatures[i] >= viewModel.Temperature)

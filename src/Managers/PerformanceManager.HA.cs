@@ -72,10 +72,10 @@ internal partial class PerformanceManager
                                 if (s.SensorType == SensorType.Power && s.Value != null && s.Name == "Package")
                                 {
                                     viewModel.CpuPower = (float)Math.Round((float)s.Value, 1);
-                                    // Package power above the limit plus 2 W asks TickThread to
-                                    // apply the TDP again. With a limit of 15, that means any
-                                    // reading above 17.
-                                    if (viewModel.CpuPower > _TdpPower + 2)
+                                    // Package power above the applied limit (charger or
+                                    // battery) plus 2 W asks TickThread to apply the TDP again.
+                                    // With a limit of 15, that means any reading above 17.
+                                    if (viewModel.CpuPower > (_isPowerConnected ? _TdpPower : _TdpNoPower) + 2)
                                     {
                                         _needChangeTdp = true; // 检查是否需要二次调整 TDP
                                     }
@@ -127,10 +127,13 @@ internal partial class PerformanceManager
     /// </summary>
     public static void Free()
     {
-        // Each loop stops after its current sleep. SetFanSpeedThread then restores automatic fan
-        // control.
+        // Each loop stops after its current sleep. Taking the lock waits for a running step, and
+        // later steps see IsRuning cleared, so no manual fan speed follows the caller's reset.
         IsRuning = false;
         Thread.Sleep(500);
-        computer?.Close();
+        lock (lockObject)
+        {
+            computer?.Close();
+        }
     }
 }

@@ -103,11 +103,12 @@ internal class TrayManager
     /// </summary>
     public static void Initialize()
     {
-        // CreateTray loops until Free, so it gets its own task.
+        // CreateTray loops until Free, so it gets its own task; a failure to create the tray is
+        // logged.
         Task.Run(() =>
         {
             CreateTray();
-        });
+        }).ContinueWith(t => ConsoleLogHelper.WriteError(t.Exception.ToString()), TaskContinuationOptions.OnlyOnFaulted);
         // Language changes only set a flag. The tray loop applies the new text on its own thread.
         LanguageManager.Changed += LanguageChanged;
     }
@@ -152,6 +153,9 @@ internal class TrayManager
             {
                 if (languageChanged)
                 {
+                    // Cleared before the texts are read, so a change made meanwhile is applied on
+                    // the next pass.
+                    languageChanged = false;
                     title = LanguageManager.Find("Title");
                     menuOpen = LanguageManager.Find("NotifyIconOpen");
                     menuExit = LanguageManager.Find("NotifyIconExit");
@@ -159,7 +163,6 @@ internal class TrayManager
                     ChangeTrayMenuText("NotifyIconOpen", menuOpen);
                     ChangeTrayMenuText("NotifyIconExit", menuExit);
                     UpdateTray();
-                    languageChanged = false;
                 }
                 // LoopTray's result becomes the next blocking argument. A result of 0 leads to a 1
                 // s sleep, so language changes appear within about a second.

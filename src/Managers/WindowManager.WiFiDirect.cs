@@ -2,6 +2,7 @@ using System;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 using System.Runtime.InteropServices;
+using System.Security.Cryptography;
 using System.Net.NetworkInformation;
 using System.Threading;
 using Miteren.Tools;
@@ -136,13 +137,13 @@ internal class WiFiDirectManager
         var savepass = Properties.Settings.Default.PASS;
         PASS = savepass;
         var pass = savepass;
-        // An empty saved SSID falls back to a name built from the machine name and a fixed
+        // An empty saved SSID falls back to a name built from the machine name and a random
         // password.
         if (ssid == "")
         {
             var name = Environment.MachineName;
             SSID = "LL_" + name;
-            PASS = "88888888";
+            PASS = RandomNumberGenerator.GetHexString(12);
         }
         else
         {
@@ -155,7 +156,7 @@ internal class WiFiDirectManager
             {
                 var name = Environment.MachineName;
                 SSID = "LL_" + name;
-                PASS = "88888888";
+                PASS = RandomNumberGenerator.GetHexString(12);
             }
         }
 

@@ -81,14 +81,20 @@ namespace Miteren.Settings
 
                 Computer computer = new Computer() { IsMotherboardEnabled = true };
                 computer.Open();
-                foreach (LibreHardwareMonitor.Hardware.Motherboard.Motherboard hardware in computer.Hardware)
+                try
                 {
-                    ManufacturerName = hardware.SMBios.Board.ManufacturerName;
-                    ConsoleLogHelper.WriteLine("ManufacturerName: " + ManufacturerName);
-                    ProductName = hardware.SMBios.Board.ProductName;
-                    ConsoleLogHelper.WriteLine("ProductName: " + ProductName);
+                    foreach (LibreHardwareMonitor.Hardware.Motherboard.Motherboard hardware in computer.Hardware)
+                    {
+                        ManufacturerName = hardware.SMBios.Board.ManufacturerName;
+                        ConsoleLogHelper.WriteLine("ManufacturerName: " + ManufacturerName);
+                        ProductName = hardware.SMBios.Board.ProductName;
+                        ConsoleLogHelper.WriteLine("ProductName: " + ProductName);
+                    }
                 }
-                computer.Close();
+                finally
+                {
+                    computer.Close();
+                }
 
                 // Only this exact, case-sensitive manufacturer and product pair selects
                 // MiteRen_LL1.

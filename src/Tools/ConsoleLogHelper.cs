@@ -30,6 +30,10 @@ namespace Miteren.Tools
         internal static extern bool FreeConsole();
 
         static bool loginited = false;
+        /// <summary>
+        /// Held here so the GC cannot collect the delegate the native library keeps calling.
+        /// </summary>
+        static ConsoleLog_CallbackDelegate logCallback = WriteLine;
         public static void OpenConsole()
         {
             try
@@ -70,7 +74,7 @@ namespace Miteren.Tools
                 ).CreateLogger();
             // Routes native library log messages through WriteLine, so they reach the console and
             // the file.
-            SetLogFunc(WriteLine);
+            SetLogFunc(logCallback);
             loginited = true;
         }
 

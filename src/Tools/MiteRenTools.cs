@@ -17,9 +17,9 @@ namespace Miteren.Tools
         {
             Task.Run(() =>
             {
-                var batPath = "tool" + "\\" + "cmdcheck.bat";
-                // "&" runs the batch after the command whether or not it succeeded; the relative
-                // batch path resolves against the working directory.
+                var batPath = BaseDirectory + "tool" + "\\" + "cmdcheck.bat";
+                // "&" runs the batch after the command whether or not it succeeded; the batch is
+                // found beside the program, whatever the working directory.
                 using var process = Process.Start(new ProcessStartInfo
                 {
                     FileName = "cmd.exe",
@@ -79,8 +79,9 @@ namespace Miteren.Tools
             {
                 // Backslashes and quotes are escaped because WQL string literals use backslash as
                 // an escape: a\b must be written a\\b.
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT Status FROM Win32_PnPEntity WHERE (PNPDeviceID = '" + hardwareId.Replace("\\", "\\\\").Replace("'", "\\'") + "')");
-                foreach (ManagementObject queryObj in searcher.Get())
+                using var searcher = new ManagementObjectSearcher("SELECT Status FROM Win32_PnPEntity WHERE (PNPDeviceID = '" + hardwareId.Replace("\\", "\\\\").Replace("'", "\\'") + "')");
+                using var results = searcher.Get();
+                foreach (ManagementObject queryObj in results)
                 {
                     if (queryObj["Status"] != null)
                     {

@@ -249,15 +249,19 @@ namespace Miteren.Tools
             }
         }
         /// <summary>
-        /// Can be called more than once; ols is always null afterwards.
+        /// Can be called more than once; ols is always null afterwards. It takes the port lock, so
+        /// ols is never disposed while another thread uses it.
         /// </summary>
         public static void OlsFree()
         {
-            if (ols != null)
+            lock (lockObject)
             {
-                ols.Dispose();
+                if (ols != null)
+                {
+                    ols.Dispose();
+                }
+                ols = null;
             }
-            ols = null;
         }
     }
 }

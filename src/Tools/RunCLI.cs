@@ -37,6 +37,10 @@ namespace Miteren.Tools
                 process.EnableRaisingEvents = true;
                 process.StartInfo = startInfo;
                 process.Start();
+                // Standard error is drained in the background, so a full error pipe cannot block
+                // the tool while standard output is read.
+                if (readOutput)
+                    process.BeginErrorReadLine();
                 // Waits at most waitExit milliseconds. A process that runs longer is not stopped.
                 process.WaitForExit(waitExit);
 

@@ -67,14 +67,16 @@ namespace Miteren.Views
         {
             try
             {
-                // Both values are written before Start so the hotspot uses what is typed now. Any
-                // exception from Start is swallowed.
+                // Both values are written before Start so the hotspot uses what is typed now. An
+                // exception from Start is logged and shown as a failed start.
                 Managers.WiFiDirectManager.SSID = Input_WIFI_SSID.Text;
                 Managers.WiFiDirectManager.PASS = Input_WIFI_Pass.Text;
                 WiFiDirectManager.Start(false);
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                Tools.ConsoleLogHelper.WriteError(ex.Message);
+                Services.MiteRenService.ShowWarning(LanguageManager.Find("WIFIError"));
                 return;
             }
         }

@@ -73,6 +73,10 @@ namespace Miteren.Views.Controls
             _timer.Interval = TimeSpan.FromSeconds(1.0 / 30);
             _timer.Tick += Timer_Tick;
             _timer.Start();
+            // The running timer keeps the control alive, so it stops while the control is out of
+            // the visual tree and starts again when it comes back.
+            Unloaded += (sender, e) => _timer.Stop();
+            Loaded += (sender, e) => _timer.Start();
         }
 
         private void Timer_Tick(object sender, EventArgs e)
@@ -80,7 +84,7 @@ namespace Miteren.Views.Controls
             // Gap between the target and the bar. MaxValue must differ from MinValue, or the ratio
             // becomes infinite or NaN. Example: Min 0, Max 100, Value 60, bar at 40 gives a gap of
             // 20.
-            double currentProgress = MinValue + (Value - MinValue) / (MaxValue - MinValue) * 100 - Progress.Value;
+            double currentProgress = (Value - MinValue) / (MaxValue - MinValue) * 100 - Progress.Value;
             double v;
             if (Math.Abs(currentProgress) < 0.0f)
             {

@@ -36,6 +36,10 @@ namespace Miteren.Views.Controls
             _timer.Interval = TimeSpan.FromSeconds(1.0 / 30);
             _timer.Tick += Timer_Tick;
             _timer.Start();
+            // The running timer keeps the control alive, so it stops while the control is out of
+            // the visual tree and starts again when it comes back.
+            Unloaded += (sender, e) => _timer.Stop();
+            Loaded += (sender, e) => _timer.Start();
         }
 
         /// <summary>

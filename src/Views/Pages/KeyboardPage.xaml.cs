@@ -37,7 +37,8 @@ public partial class KeyboardPage : System.Windows.Controls.Page
     }
 
     /// <summary>
-    /// Every path, including errors, returns -1 rather than passing the event on.
+    /// A key press, recorded or not, returns -1 and goes no further; a negative code and every
+    /// other message are passed on to the next hook.
     /// </summary>
     static nint HookCallback(int nCode, int wParam, nint lParam)
     {
@@ -57,7 +58,7 @@ public partial class KeyboardPage : System.Windows.Controls.Page
                     return -1;
                 }
             }
-            return -1;
+            return KeyBoardHelper.CallNextHookEx(0, nCode, wParam, lParam);
         }
         catch (Exception ex)
         {
