@@ -41,13 +41,13 @@ namespace Miteren.Managers
                 }
 
                 var resources = Application.Current.Resources;
-                // Removes the language dictionary merged before (App.xaml's or the last Apply's)
-                // before adding the new one.
+                // Removes the language dictionary merged before (App.xaml's or the last Apply's, both
+                // found by their Source) before adding the new one.
                 var dict = resources.MergedDictionaries.FirstOrDefault(dict => dict.Source != null && dict.Source.OriginalString.Contains("Language/Language."));
                 if (dict != null)
                     resources.MergedDictionaries.Remove(dict);
 
-                var language = (ResourceDictionary)Application.LoadComponent(new Uri($"Language/Language.{code}.xaml", UriKind.Relative));
+                var language = new ResourceDictionary { Source = new Uri($"Language/Language.{code}.xaml", UriKind.Relative) };
                 resources.MergedDictionaries.Add(language);
                 // Fires only after the new dictionary has been added.
                 Changed?.Invoke(CurrentApplicationLanguage);
