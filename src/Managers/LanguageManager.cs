@@ -1,5 +1,4 @@
 using Miteren.Tools;
-using System.Globalization;
 using System.Windows;
 
 namespace Miteren.Managers
