@@ -68,7 +68,7 @@ public partial class App
         InitializeModels();
         if (e.Args.Length > 0)
         {
-            MiteRenTools.CheckVisualDisplay();
+            MiteRenTools.CheckVirtualDisplay();
             // Arguments other than "1" or "2" keep the saved language but still set IsInted and
             // save.
             if (e.Args[0] == "1")

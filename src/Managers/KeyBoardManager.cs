@@ -66,11 +66,11 @@ namespace Miteren.Managers
             return KeyBoardHelper.CallNextHookEx(hookId, nCode, wParam, lParam);
         }
 
-        public static void StartBuleToothKeyBoardService()
+        public static void StartBlueToothKeyBoardService()
         {
             Status = BlueToothKeyBoardStatus.Listening;
             WaitDeviceTime = WaitDeviceSeconds;
-            KeyboardViewModel.Instance.ChangeConnectedDeviceStatue();
+            KeyboardViewModel.Instance.ChangeConnectedDeviceStatus();
             TickManager.Timer.Tick -= Timer_Tick;
             TickManager.Timer.Tick += Timer_Tick;
         }
@@ -111,7 +111,7 @@ namespace Miteren.Managers
             {
                 Status = BlueToothKeyBoardStatus.Close;
             }
-            KeyboardViewModel.Instance.ChangeConnectedDeviceStatue();
+            KeyboardViewModel.Instance.ChangeConnectedDeviceStatus();
         }
 
         private static string FindBlueToothKeyBoard()

@@ -128,8 +128,8 @@ internal partial class PerformanceManager
     public static void Free()
     {
         // Each loop stops after its current sleep. Taking the lock waits for a running step, and
-        // later steps see IsRuning cleared, so no manual fan speed follows the caller's reset.
-        IsRuning = false;
+        // later steps see IsRunning cleared, so no manual fan speed follows the caller's reset.
+        IsRunning = false;
         Thread.Sleep(500);
         lock (lockObject)
         {

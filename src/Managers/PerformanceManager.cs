@@ -22,7 +22,7 @@ internal partial class PerformanceManager
     private static bool _needChangeTdp = false;
     private static UpdateVisitor visitor = new();
     public static object lockObject = new();
-    public static bool IsRuning = false;
+    public static bool IsRunning = false;
     private static PerformanceViewModel viewModel;
     private static NetworkInterface[] networkInterfaces;
     private static double dfs;
@@ -93,12 +93,12 @@ internal partial class PerformanceManager
     private static double curFanSpeed = 0;
 
     /// <summary>
-    /// Every loop takes lockObject, so only one of their steps runs at a time. Clearing IsRuning
+    /// Every loop takes lockObject, so only one of their steps runs at a time. Clearing IsRunning
     /// ends each loop after its current sleep.
     /// </summary>
     private static void RunTasks()
     {
-        IsRuning = true;
+        IsRunning = true;
         Task.Run(() =>
         {
             CreateHardwareComputerThread();
@@ -131,7 +131,7 @@ internal partial class PerformanceManager
 
     private static void CreateHardwareComputerThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             // The computer is rebuilt every 30 s under the lock, so no update or read overlaps the
             // close and reopen.
@@ -139,7 +139,7 @@ internal partial class PerformanceManager
             lock (lockObject)
             {
                 // Free may have run during the sleep; then no new computer is opened.
-                if (IsRuning)
+                if (IsRunning)
                     CreateHardwareComputer();
             }
         }
@@ -147,7 +147,7 @@ internal partial class PerformanceManager
 
     private static void UpdateHardwareDataThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             lock (lockObject)
             {
@@ -158,7 +158,7 @@ internal partial class PerformanceManager
     }
     private static void UpdateWiFiDirectStateThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             lock (lockObject)
             {
@@ -171,7 +171,7 @@ internal partial class PerformanceManager
 
     private static void UpdateFanSpeedThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             lock (lockObject)
             {
@@ -183,23 +183,23 @@ internal partial class PerformanceManager
 
     private static void SetFanSpeedThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             lock (lockObject)
             {
                 // Once Free holds the lock, no manual speed is written any more.
-                if (IsRuning)
+                if (IsRunning)
                     CheckComputerFanSpeed();
             }
             Thread.Sleep(1000);
         }
-        // Runs only after IsRuning is cleared, handing the fan back to automatic control.
+        // Runs only after IsRunning is cleared, handing the fan back to automatic control.
         OlsControll.SetFanSpeedAutoMiteren();
     }
 
     private static void GCThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
             lock (lockObject)
             {
@@ -212,7 +212,7 @@ internal partial class PerformanceManager
 
     private static void TickThread()
     {
-        while (IsRuning)
+        while (IsRunning)
         {
 
             lock (lockObject)

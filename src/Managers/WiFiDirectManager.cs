@@ -13,7 +13,7 @@ namespace Miteren.Managers;
 /// <summary>
 /// Connecting covers the time from Start until its result check finishes.
 /// </summary>
-public enum WiFiSatusType
+public enum WiFiStatusType
 {
     Up = 0,
     Down = 1,
@@ -22,7 +22,7 @@ public enum WiFiSatusType
 
 internal class WiFiDirectManager
 {
-    public static WiFiSatusType _state = WiFiSatusType.Down;
+    public static WiFiStatusType _state = WiFiStatusType.Down;
     private static WiFiDirectViewModel viewModel;
     private static string ssid;
     private static string pass;
@@ -102,7 +102,7 @@ internal class WiFiDirectManager
     /// <summary>
     /// wifi value, value is in viewModel
     /// </summary>
-    public static WiFiSatusType Status
+    public static WiFiStatusType Status
     {
         get { return _state; }
         set
@@ -111,13 +111,13 @@ internal class WiFiDirectManager
             // Connecting shows as on, the same as Up.
             switch (value)
             {
-                case WiFiSatusType.Up:
+                case WiFiStatusType.Up:
                     viewModel.Clicked = true;
                     break;
-                case WiFiSatusType.Down:
+                case WiFiStatusType.Down:
                     viewModel.Clicked = false;
                     break;
-                case WiFiSatusType.Connecting:
+                case WiFiStatusType.Connecting:
                     viewModel.Clicked = true;
                     break;
                 default:
@@ -171,22 +171,22 @@ internal class WiFiDirectManager
     public static void CheckWiFiDirectExist(bool IsWiFiDirectExist)
     {
         // While Connecting, polling leaves the state to Start's own check.
-        if (Status == WiFiSatusType.Connecting)
+        if (Status == WiFiStatusType.Connecting)
         {
             return;
         }
         else if (IsWiFiDirectExist)
         {
-            Status = WiFiSatusType.Up;
+            Status = WiFiStatusType.Up;
         }
         else
         {
-            Status = WiFiSatusType.Down;
+            Status = WiFiStatusType.Down;
         }
 
         // Reopens the hotspot when auto-retry is on and it is down. The flag is cleared before
         // Start(true), which sets it again.
-        if (_needWifiOpen && Status == WiFiSatusType.Down)
+        if (_needWifiOpen && Status == WiFiStatusType.Down)
         {
             // Within 3 s of the last retry this returns with the flag still set, so the next 5 s
             // poll tries again.
@@ -205,7 +205,7 @@ internal class WiFiDirectManager
     public static void WiFiDirectSwitch()
     {
         // Connecting counts as not down, so the switch calls Stop.
-        if (Status == WiFiSatusType.Down)
+        if (Status == WiFiStatusType.Down)
         {
             Start();
         }
@@ -223,13 +223,13 @@ internal class WiFiDirectManager
     {
         ConsoleLogHelper.WriteLine($"Start Wi-Fi direct: [{SSID}]");
         // Does nothing while already Connecting or Up.
-        if (Status == WiFiSatusType.Connecting || Status == WiFiSatusType.Up)
+        if (Status == WiFiStatusType.Connecting || Status == WiFiStatusType.Up)
         {
             return;
         }
         _needWifiOpen = needWifiOpen;
         // Set before the native call so the polling loop does not overwrite the state.
-        Status = WiFiSatusType.Connecting;
+        Status = WiFiStatusType.Connecting;
         var res = false;
         await Task.Run(() =>
         {
@@ -240,7 +240,7 @@ internal class WiFiDirectManager
         Task.Run(() =>
         {
             Thread.Sleep(2000);
-            if (Status == WiFiSatusType.Down)
+            if (Status == WiFiStatusType.Down)
             {
                 return;
             }
@@ -249,7 +249,7 @@ internal class WiFiDirectManager
             if (res && PerformanceManager.IsWiFiDirectExist)
             {
                 ConsoleLogHelper.WriteLine("WiFiDirect up");
-                Status = WiFiSatusType.Up;
+                Status = WiFiStatusType.Up;
                 // Once up, a manual start also turns on auto-reopen.
                 _needWifiOpen = true;
 
@@ -261,7 +261,7 @@ internal class WiFiDirectManager
             else
             {
                 ConsoleLogHelper.WriteLine("Failed to start Wi-Fi Direct");
-                Status = WiFiSatusType.Down;
+                Status = WiFiStatusType.Down;
                 // Reads the parameter, not the field: only a manual start shows the warning.
                 if (!needWifiOpen)
                 {
@@ -291,7 +291,7 @@ internal class WiFiDirectManager
         });
 
         // Set to Down even when the native stop threw.
-        Status = WiFiSatusType.Down;
+        Status = WiFiStatusType.Down;
         ConsoleLogHelper.WriteLine("WiFiDirect down");
     }
 
@@ -313,7 +313,7 @@ internal class WiFiDirectManager
             }
         });
 
-        Status = WiFiSatusType.Down;
+        Status = WiFiStatusType.Down;
         ConsoleLogHelper.WriteLine("WiFiDirect down");
         // Status is already Down here, so Start proceeds in manual mode and warns on failure.
         Start();

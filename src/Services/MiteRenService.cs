@@ -49,7 +49,7 @@ namespace Miteren.Services
         }
         #endregion
 
-        #region Fulent库信息
+        #region Fluent库信息
 
         /// <summary>
         /// Each service is created on first access and the same instance is returned afterward.

@@ -37,7 +37,7 @@ namespace Miteren.Settings
         public static DeviceType Device = DeviceType.Other;
 
         public static string TouchPadHardwareId = @"HID\PNP0C50&COL02\4&16F1EAF4&0&0001";
-        public static string VirtualDisplaHardwareId 
+        public static string VirtualDisplayHardwareId 
         { 
             get {
                 return Properties.Settings.Default.VirtualDisplaHardwareId;

@@ -134,9 +134,9 @@ namespace Miteren.Tools
             }
         }
 
-        public static void CheckVisualDisplay()
+        public static void CheckVirtualDisplay()
         {
-            var id = Settings.MiteRenSetting.VirtualDisplaHardwareId;
+            var id = Settings.MiteRenSetting.VirtualDisplayHardwareId;
             // An ID that matches no device is ignored at startup.
             if(GetHardwareStatus(id) == "")
             {

@@ -153,27 +153,27 @@ namespace Miteren.Tools
         /// </summary>
         public static bool OlsInit()
         {
-            bool bError = false;
+            bool success = false;
 
             ols = new Ols();
 
             switch (ols.GetStatus())
             {
                 case Ols.Status.NO_ERROR:
-                    bError = true;
-                    Console.WriteLine("WingRing0 No Error");
+                    success = true;
+                    Console.WriteLine("WinRing0 No Error");
                     break;
                 case Ols.Status.DLL_NOT_FOUND:
                     OlsFree();
-                    Console.WriteLine("WingRing0 Status Error!! DLL_NOT_FOUND");
+                    Console.WriteLine("WinRing0 Status Error!! DLL_NOT_FOUND");
                     break;
                 case Ols.Status.DLL_INCORRECT_VERSION:
                     OlsFree();
-                    Console.WriteLine("WingRing0 Status Error!! DLL_INCORRECT_VERSION");
+                    Console.WriteLine("WinRing0 Status Error!! DLL_INCORRECT_VERSION");
                     break;
                 case Ols.Status.DLL_INITIALIZE_ERROR:
                     OlsFree();
-                    Console.WriteLine("WingRing0 Status Error!! DLL_INITIALIZE_ERROR");
+                    Console.WriteLine("WinRing0 Status Error!! DLL_INITIALIZE_ERROR");
                     break;
                 default:
                     break;
@@ -184,7 +184,7 @@ namespace Miteren.Tools
             switch (ols.GetDllStatus())
             {
                 case Ols.OlsDllStatus.OLS_DLL_NO_ERROR:
-                    bError = true;
+                    success = true;
                     break;
                 case Ols.OlsDllStatus.OLS_DLL_DRIVER_NOT_LOADED:
                     OlsFree();
@@ -210,7 +210,7 @@ namespace Miteren.Tools
 
             if (ols == null) return false;
 
-            return bError;
+            return success;
         }
         public static void LedOn(int KeyNum)
         {

@@ -35,7 +35,7 @@ namespace Miteren.Views
             TextBox? textBox = sender as TextBox;
             if (textBox is null)
                 return;
-            var status = Managers.WiFiDirectManager.PASS == Input_WIFI_Pass.Text || Managers.WiFiDirectManager.Status == WiFiSatusType.Down;
+            var status = Managers.WiFiDirectManager.PASS == Input_WIFI_Pass.Text || Managers.WiFiDirectManager.Status == WiFiStatusType.Down;
             // The buttons are declared after the text boxes in the XAML, so the null check keeps
             // the handler from failing if it fires before they are connected.
             if (Button_Change_Pass != null)
@@ -58,7 +58,7 @@ namespace Miteren.Views
         /// </summary>
         private void Input_WIFI_SSID_TextChanged(object sender, TextChangedEventArgs e)
         {
-            var status = Managers.WiFiDirectManager.SSID == Input_WIFI_SSID.Text || Managers.WiFiDirectManager.Status == WiFiSatusType.Down;
+            var status = Managers.WiFiDirectManager.SSID == Input_WIFI_SSID.Text || Managers.WiFiDirectManager.Status == WiFiStatusType.Down;
             if (Button_Change_SSID != null)
                 Button_Change_SSID.Visibility = status ? Visibility.Hidden : Visibility.Visible;
         }
@@ -103,11 +103,11 @@ namespace Miteren.Views
             {
                 System.Windows.Application.Current.Dispatcher.Invoke(() =>
                 {
-                    var status = Managers.WiFiDirectManager.SSID == Input_WIFI_SSID.Text || Managers.WiFiDirectManager.Status == WiFiSatusType.Down;
+                    var status = Managers.WiFiDirectManager.SSID == Input_WIFI_SSID.Text || Managers.WiFiDirectManager.Status == WiFiStatusType.Down;
                     Button_Change_SSID.Visibility = status ? Visibility.Hidden : Visibility.Visible;
-                    status = Managers.WiFiDirectManager.PASS == Input_WIFI_Pass.Text || Managers.WiFiDirectManager.Status == WiFiSatusType.Down;
+                    status = Managers.WiFiDirectManager.PASS == Input_WIFI_Pass.Text || Managers.WiFiDirectManager.Status == WiFiStatusType.Down;
                     Button_Change_Pass.Visibility = status ? Visibility.Hidden : Visibility.Visible;
-                    if (Managers.WiFiDirectManager.Status == WiFiSatusType.Up)
+                    if (Managers.WiFiDirectManager.Status == WiFiStatusType.Up)
                     {
                         Button_Start_WIFI.Visibility = Visibility.Hidden;
                         Button_Close_WIFI.Visibility = Visibility.Visible;

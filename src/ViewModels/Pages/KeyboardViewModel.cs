@@ -32,7 +32,7 @@ namespace Miteren.ViewModels.Pages
         /// Rebuilds the label from the manager's current status. A status not listed here leaves
         /// the previous text in place.
         /// </summary>
-        public void ChangeConnectedDeviceStatue()
+        public void ChangeConnectedDeviceStatus()
         {
             switch(KeyBoardManager.Status)
             {
@@ -83,8 +83,8 @@ namespace Miteren.ViewModels.Pages
         private DateTime time = DateTime.Now;
         private KeyboardViewModel()
         {
-            ChangeConnectedDeviceStatue();
-            LanguageManager.Changed += LangugeChanged;
+            ChangeConnectedDeviceStatus();
+            LanguageManager.Changed += LanguageChanged;
         }
 
         public void AddKey(Key key, int index)
@@ -234,7 +234,7 @@ namespace Miteren.ViewModels.Pages
             L3 = l3;
             L4 = l4;
         }
-        private void LangugeChanged(ApplicationLanguage currentLanguage)
+        private void LanguageChanged(ApplicationLanguage currentLanguage)
         {
             // Only L1 is checked, since all four are assigned together.
             if (L1 != null)
@@ -244,7 +244,7 @@ namespace Miteren.ViewModels.Pages
                 L3String = L3.ToString();
                 L4String = L4.ToString();
             }
-            ChangeConnectedDeviceStatue();
+            ChangeConnectedDeviceStatus();
         }
 
         /// <summary>
@@ -294,7 +294,7 @@ namespace Miteren.ViewModels.Pages
             MiteRenTools.OpenBluetoothWindow();
             // The service is started only from Close. Listening or Connected are left untouched.
             if(KeyBoardManager.Status == KeyBoardManager.BlueToothKeyBoardStatus.Close)
-                KeyBoardManager.StartBuleToothKeyBoardService();
+                KeyBoardManager.StartBlueToothKeyBoardService();
         }
     }
 }

@@ -31,7 +31,7 @@ namespace Miteren.ViewModels.Pages
         private bool _clicked;
 
         [ObservableProperty]
-        private string _virtualDisplaHardwareId = MiteRenSetting.VirtualDisplaHardwareId;
+        private string _virtualDisplayHardwareId = MiteRenSetting.VirtualDisplayHardwareId;
 
         /// <summary>
         /// Starts hidden because the ID field is initialized from the saved setting, so nothing
@@ -55,7 +55,7 @@ namespace Miteren.ViewModels.Pages
         [RelayCommand]
         private void OnButtonApplyClicked()
         {
-            MiteRenSetting.VirtualDisplaHardwareId = VirtualDisplaHardwareId;
+            MiteRenSetting.VirtualDisplayHardwareId = VirtualDisplayHardwareId;
             // After saving, the field and the setting match again, which hides the Apply button.
             CheckApplyVisible();
         }
@@ -64,14 +64,14 @@ namespace Miteren.ViewModels.Pages
         /// Runs on every edit of the bound ID, so Apply shows only while the text differs from the
         /// saved value.
         /// </summary>
-        partial void OnVirtualDisplaHardwareIdChanged(string oldValue, string newValue)
+        partial void OnVirtualDisplayHardwareIdChanged(string oldValue, string newValue)
         {
             CheckApplyVisible();
         }
 
         private void CheckApplyVisible()
         {
-            if(MiteRenSetting.VirtualDisplaHardwareId == VirtualDisplaHardwareId)
+            if(MiteRenSetting.VirtualDisplayHardwareId == VirtualDisplayHardwareId)
             {
                 ButtonApplyVisible = Visibility.Hidden;
             }

@@ -40,9 +40,9 @@ namespace Miteren.ViewModels.Pages
         {
             // Apply is offered only while the switch is on and the SSID or password differs from
             // what the manager holds.
-            bool b1 = (WiFiDirectManager.SSID != SSID && Clicked);
-            bool b2 = (WiFiDirectManager.PASS != PASS && Clicked);
-            ButtonApplyVisible = (b1 || b2) ? Visibility.Visible : Visibility.Hidden;
+            bool ssidChanged = (WiFiDirectManager.SSID != SSID && Clicked);
+            bool passChanged = (WiFiDirectManager.PASS != PASS && Clicked);
+            ButtonApplyVisible = (ssidChanged || passChanged) ? Visibility.Visible : Visibility.Hidden;
         }
 
         [RelayCommand]
@@ -72,7 +72,7 @@ namespace Miteren.ViewModels.Pages
             // Password needs at least 8 characters: "abc12345" passes, "abc1234" is rejected.
             if(PASS.Length < 8)
             {
-                MiteRenService.ShowWarning(LanguageManager.Find("Warning_PassLangth"));
+                MiteRenService.ShowWarning(LanguageManager.Find("Warning_PassLength"));
                 return;
             }
             // Copied into the manager before Restart so the restart uses them; the following check

@@ -34,7 +34,7 @@ namespace Miteren.ViewModels.Resources
         private NotifyIconViewModel() 
         {
             SetLanguage();
-            LanguageManager.Changed += LangugeChanged;
+            LanguageManager.Changed += LanguageChanged;
         }
         private void SetLanguage()
         {
@@ -42,7 +42,7 @@ namespace Miteren.ViewModels.Resources
             NotifyIconOpen = LanguageManager.Find("NotifyIconOpen");
             NotifyIconExit = LanguageManager.Find("NotifyIconExit");          
         }
-        private void LangugeChanged(ApplicationLanguage currentLanguage)
+        private void LanguageChanged(ApplicationLanguage currentLanguage)
             => SetLanguage();
 
         [RelayCommand]

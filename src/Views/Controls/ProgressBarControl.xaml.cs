@@ -84,16 +84,16 @@ namespace Miteren.Views.Controls
             // Gap between the target and the bar. MaxValue must differ from MinValue, or the ratio
             // becomes infinite or NaN. Example: Min 0, Max 100, Value 60, bar at 40 gives a gap of
             // 20.
-            double currentProgress = (Value - MinValue) / (MaxValue - MinValue) * 100 - Progress.Value;
+            double gap = (Value - MinValue) / (MaxValue - MinValue) * 100 - Progress.Value;
             double v;
-            if (Math.Abs(currentProgress) < 0.0f)
+            if (Math.Abs(gap) < 0.0f)
             {
-                v = Progress.Value + currentProgress;
+                v = Progress.Value + gap;
             }
             else
             {
                 // The bar moves a tenth of the gap per tick; a gap of 20 moves it by 2.
-                v = Progress.Value + currentProgress / 10;
+                v = Progress.Value + gap / 10;
             }      
             Progress.Value = v;
             // Shows Value rounded to one decimal with the unit, e.g. 65.37 becomes "65.4℃".

@@ -45,7 +45,7 @@ namespace Miteren.Views.Pages
         {
             // Assumes the sender is a Wpf.Ui TextBox; any other sender throws on the cast.
             var box = (TextBox)sender;
-            viewModel.VirtualDisplaHardwareId = box.Text;
+            viewModel.VirtualDisplayHardwareId = box.Text;
         }
     }
 }

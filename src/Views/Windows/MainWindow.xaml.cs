@@ -19,7 +19,7 @@ namespace Miteren.Views.Windows
         /// Time of the last show/hide toggle. MinValue means the first call is never held back by
         /// the 0.2 s check.
         /// </summary>
-        static DateTime dateTime = DateTime.MinValue;
+        static DateTime showHideTime = DateTime.MinValue;
         private TaskbarIcon notifyIcon;
         public MainViewModel viewModel { get; set; }
 
@@ -94,7 +94,7 @@ namespace Miteren.Views.Windows
         {
             // Toggles within 0.2 s of the previous one are dropped. For example, a second trigger
             // 0.1 s later is ignored.
-            if ((DateTime.Now - dateTime).TotalSeconds < 0.2)
+            if ((DateTime.Now - showHideTime).TotalSeconds < 0.2)
             {
                 return;
             }
@@ -114,7 +114,7 @@ namespace Miteren.Views.Windows
             });
             // Set after the synchronous Invoke, so the 0.2 s window counts from the end of the
             // last toggle.
-            dateTime = DateTime.Now;
+            showHideTime = DateTime.Now;
         }
 
         public static void Exit()
