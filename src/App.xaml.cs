@@ -73,11 +73,11 @@ public partial class App
             // save.
             if (e.Args[0] == "1")
             {
-                Miteren.Properties.Settings.Default.currentLanguage = 0;
+                Miteren.Properties.Settings.Default.currentLanguage = (int)ApplicationLanguage.Chinese;
             }
             else if (e.Args[0] == "2")
             {
-                Miteren.Properties.Settings.Default.currentLanguage = 1;
+                Miteren.Properties.Settings.Default.currentLanguage = (int)ApplicationLanguage.English;
             }
             Miteren.Properties.Settings.Default.IsInted = true;
             Miteren.Properties.Settings.Default.Save();

@@ -392,7 +392,7 @@ internal partial class PerformanceManager
             _FanSpeeds[4] = Math.Max(_FanSpeeds[3], _FanSpeeds[4]);
 
             ConsoleLogHelper.WriteLine(
-                $"{pm.ToString()}:[{_FanSpeeds[0]},{_FanSpeeds[1]},{_FanSpeeds[2]},{_FanSpeeds[3]},{_FanSpeeds[4]}]");
+                $"{pm}:[{_FanSpeeds[0]},{_FanSpeeds[1]},{_FanSpeeds[2]},{_FanSpeeds[3]},{_FanSpeeds[4]}]");
         }
     }
 

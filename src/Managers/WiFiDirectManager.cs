@@ -134,15 +134,13 @@ internal class WiFiDirectManager
         ConsoleLogHelper.WriteLine("Initialize Wi-Fi Direct");
         viewModel = WiFiDirectViewModel.Instance;
         var ssid = Properties.Settings.Default.SSID;
-        var savepass = Properties.Settings.Default.PASS;
-        PASS = savepass;
-        var pass = savepass;
+        var pass = Properties.Settings.Default.PASS;
+        PASS = pass;
         // An empty saved SSID falls back to a name built from the machine name and a random
         // password.
         if (ssid == "")
         {
-            var name = Environment.MachineName;
-            SSID = "LL_" + name;
+            SSID = "LL_" + Environment.MachineName;
             PASS = RandomNumberGenerator.GetHexString(12);
         }
         else
@@ -154,8 +152,7 @@ internal class WiFiDirectManager
             }
             catch
             {
-                var name = Environment.MachineName;
-                SSID = "LL_" + name;
+                SSID = "LL_" + Environment.MachineName;
                 PASS = RandomNumberGenerator.GetHexString(12);
             }
         }

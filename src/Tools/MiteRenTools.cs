@@ -35,16 +35,14 @@ namespace Miteren.Tools
 
                 // 等待命令行执行完毕
                 process.WaitForExit();
-                int exitCode = process.ExitCode;
 
-                string[] stringSeparators = new string[] { "\r\n" };
-                string[] lines = output.Split(stringSeparators, StringSplitOptions.None);
+                string[] lines = output.Split("\r\n");
                 // Output is expected to end with "\r\n", so the last split element is empty and
                 // the one before is the final printed line: "x\r\n0\r\n" gives "0". Shorter output
                 // or a non-integer line throws inside the task.
                 string returnStr = lines[lines.Length - 2];
                 ConsoleLogHelper.WriteLine("Output:" + returnStr);
-                int returnInt = int.Parse(returnStr);
+                int.Parse(returnStr);
             });
         }
 

@@ -30,7 +30,7 @@ namespace Miteren.Tools
             byte data1 = ECRamRead4E4F(0x0219);
             ushort data2 = ECRamRead4E4F(0x0218);
             ushort result = (ushort)((data2 << 8) | data1);
-            return (float)result;
+            return result;
         }
         public static void SetFanSpeedMiteren(byte speedData)
         {
@@ -39,7 +39,7 @@ namespace Miteren.Tools
 
             // Address 0x0F02 takes 0x6C before the speed byte goes to 0x1809.
             // SetFanSpeedAutoMiteren writes 0x00 to the same address.
-            ECRamWrite4E4F(0x0F02, (byte)0x6C);
+            ECRamWrite4E4F(0x0F02, 0x6C);
             ECRamWrite4E4F(0x1809, speedData);
         }
         public static void SetFanSpeedAutoMiteren()
@@ -47,7 +47,7 @@ namespace Miteren.Tools
             if (Miteren.Settings.MiteRenSetting.Device == Settings.MiteRenSetting.DeviceType.Other)
                 return;
 
-            ECRamWrite4E4F(0x0F02, (byte)0x00);
+            ECRamWrite4E4F(0x0F02, 0x00);
         }
         public static void ECRamWrite4E4F(ushort address, byte data)
         {

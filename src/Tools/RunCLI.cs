@@ -15,22 +15,12 @@ namespace Miteren.Tools
             {
                 Process process = new Process();
                 ProcessStartInfo startInfo = new ProcessStartInfo();
-                startInfo.UseShellExecute = false;
-                
-                if (readOutput)
-                { startInfo.RedirectStandardOutput = true; }
-                else
-                { startInfo.RedirectStandardOutput = false; }
-
                 startInfo.FileName = processName;
                 startInfo.Arguments = arguments;
                 startInfo.CreateNoWindow = true;
-                startInfo.RedirectStandardOutput = true;  // needed for stdout
-                startInfo.RedirectStandardError = true;
                 startInfo.UseShellExecute = false;
                 startInfo.Verb = "runas";
-                // These two lines settle redirection, so both streams are redirected only when
-                // readOutput is true.
+                // Both streams are redirected only when readOutput is true.
                 startInfo.RedirectStandardError = readOutput;
                 startInfo.RedirectStandardOutput = readOutput;
 

@@ -34,7 +34,7 @@ public partial class SettingsViewModel : ViewModel
         // changed handlers, which apply and save it. A value equal to the default runs nothing.
         CurrentApplicationLanguage = LanguageManager.CurrentApplicationLanguage;
         CurrentApplicationTheme = ApplicationThemeManager.GetAppTheme();
-        AppVersion = GetAssemblyVersion() ?? "";
+        AppVersion = GetAssemblyVersion();
     }
 
     private static string GetAssemblyVersion()

@@ -25,7 +25,7 @@ namespace Miteren.Views.Controls
         /// <summary>
         /// Value 100 maps to ring progress 75, so a full load fills three quarters of the ring.
         /// </summary>
-        public double maxProgress = 75.0f;
+        public double maxProgress = 75.0;
         public LoadControl()
         {
             InitializeComponent();

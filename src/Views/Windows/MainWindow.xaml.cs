@@ -36,8 +36,8 @@ namespace Miteren.Views.Windows
             );
 
             InitializeComponent();
-            Closing += new CancelEventHandler(MainWindow_Closing);
-            Loaded += new RoutedEventHandler(MainWindow_Loaded);
+            Closing += MainWindow_Closing;
+            Loaded += MainWindow_Loaded;
         }
 
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
