@@ -195,7 +195,7 @@ namespace Miteren.Tools
                 case Ols.OlsDllStatus.OLS_DLL_DLL_INITIALIZE_ERROR:
                     OlsFree();
                     break;
-                case Ols.OlsDllStatus.OLS_DLL_DRIVER_NOT_LOADED_ON_NETWORE:
+                case Ols.OlsDllStatus.OLS_DLL_DRIVER_NOT_LOADED_ON_NETWORK:
                     OlsFree();
                     break;
                 case Ols.OlsDllStatus.OLS_DLL_UNSUPPORTED_PROCESSOR_ARCHITECTURE:

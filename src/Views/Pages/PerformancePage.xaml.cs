@@ -2,7 +2,7 @@ using Wpf.Ui.Appearance;
 using Miteren.Views.Services;
 using Miteren.ViewModels.Windows;
 using Miteren.Views.Models;
-using Components = Miteren.ViewModels.Pages;
+using PageViewModels = Miteren.ViewModels.Pages;
 
 namespace Miteren.Views.Pages
 {
@@ -16,7 +16,7 @@ namespace Miteren.Views.Pages
             InitializeComponent();
             // This singleton view model is shared with PerformanceSettingPage, so both pages show
             // the same state.
-            DataContext = Components.PerformanceViewModel.Instance;
+            DataContext = PageViewModels.PerformanceViewModel.Instance;
             // Re-applies the current theme with Mica each time the page is constructed.
             ApplicationThemeManager.Apply(ApplicationThemeManager.GetAppTheme(), Wpf.Ui.Controls.WindowBackdropType.Mica, true);
         }

@@ -2,7 +2,7 @@ using Wpf.Ui.Controls;
 using Miteren.Managers;
 using Miteren.Settings;
 using NumberBox = Wpf.Ui.Controls.NumberBox;
-using Components = Miteren.ViewModels.Pages;
+using PageViewModels = Miteren.ViewModels.Pages;
 using Miteren.Views.Services;
 
 namespace Miteren.Views.Pages
@@ -16,7 +16,7 @@ namespace Miteren.Views.Pages
         {
             // Set before InitializeComponent so bindings resolve against the view model on first
             // load.
-            DataContext = Components.PerformanceViewModel.Instance;
+            DataContext = PageViewModels.PerformanceViewModel.Instance;
             InitializeComponent();
             // Bounds come from settings and are set after InitializeComponent, when the named
             // controls exist.

@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-using Components = Miteren.ViewModels.Pages;
+using PageViewModels = Miteren.ViewModels.Pages;
 namespace Miteren.Views.Pages
 {
 
@@ -12,7 +12,7 @@ namespace Miteren.Views.Pages
         {
             // Assigned before InitializeComponent so bindings see the shared view model from the
             // start.
-            DataContext = Components.SettingsViewModel.Instance;
+            DataContext = PageViewModels.SettingsViewModel.Instance;
             InitializeComponent();
         }
     }
