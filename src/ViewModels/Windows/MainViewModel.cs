@@ -33,7 +33,7 @@ namespace Miteren.ViewModels.Windows
         /// The source of truth for the trail; BreadcrumbBarMenus is rebuilt from it so every
         /// rebuild refreshes names.
         /// </summary>
-        private ObservableCollection<BreadcrumbItem> breadcrumbItemsTemp = new();
+        private ObservableCollection<BreadcrumbItem> breadcrumbItems = new();
         [ObservableProperty]
         private ObservableCollection<BreadcrumbItem> _breadcrumbBarMenus = new();
         private MainViewModel()
@@ -49,23 +49,23 @@ namespace Miteren.ViewModels.Windows
         [RelayCommand]
         private void OnBreadcrumbBarMenusSelected(object item)
         {
-            if (item is not BreadcrumbItem itemTemp)
+            if (item is not BreadcrumbItem selectedItem)
             {
                 return;
             }
             // 清除之后的所有文字
-            var index = BreadcrumbBarMenus.IndexOf(itemTemp);
+            var index = BreadcrumbBarMenus.IndexOf(selectedItem);
             // Keeps entries 0 through index. Example: with four entries, selecting index 1 keeps
             // two. An entry not in the list gives index -1 and keeps none.
             var count = 0;
 
             // Navigation happens before the trail is trimmed.
-            itemTemp.show();
-            breadcrumbItemsTemp.Clear();
+            selectedItem.show();
+            breadcrumbItems.Clear();
             foreach (var breadcrumbItem in BreadcrumbBarMenus)
             {
                 if (count++ > index) break;
-                breadcrumbItemsTemp.Add(breadcrumbItem);
+                breadcrumbItems.Add(breadcrumbItem);
             }
 
             ResetBreadcrumbItemsCollection();
@@ -76,7 +76,7 @@ namespace Miteren.ViewModels.Windows
             // Clearing and re-adding raises a change for each entry, and Reset applies the current
             // language before each entry is shown.
             BreadcrumbBarMenus.Clear();
-            foreach (var item in breadcrumbItemsTemp)
+            foreach (var item in breadcrumbItems)
             {
                 item.Reset();
                 BreadcrumbBarMenus.Add(item);
@@ -88,7 +88,7 @@ namespace Miteren.ViewModels.Windows
         /// </summary>
         public void AddBreadcrumbItems(BreadcrumbItem menuItem)
         {
-            breadcrumbItemsTemp.Add(menuItem);
+            breadcrumbItems.Add(menuItem);
             ResetBreadcrumbItemsCollection();
             menuItem.show();
         }
@@ -99,8 +99,8 @@ namespace Miteren.ViewModels.Windows
         /// </summary>
         public void SetBreadcrumbItems(BreadcrumbItem menuItem)
         {
-            breadcrumbItemsTemp.Clear();
-            breadcrumbItemsTemp.Add(menuItem);
+            breadcrumbItems.Clear();
+            breadcrumbItems.Add(menuItem);
             ResetBreadcrumbItemsCollection();
         }
     }
