@@ -29,7 +29,7 @@ namespace Miteren.Tools
         System.Security.SuppressUnmanagedCodeSecurity]
         internal static extern bool FreeConsole();
 
-        static bool loginited = false;
+        static bool logInitialized = false;
         /// <summary>
         /// Held here so the GC cannot collect the delegate the native library keeps calling.
         /// </summary>
@@ -75,7 +75,7 @@ namespace Miteren.Tools
             // Routes native library log messages through WriteLine, so they reach the console and
             // the file.
             SetLogFunc(logCallback);
-            loginited = true;
+            logInitialized = true;
         }
 
         public static void CloseConsole()
@@ -85,7 +85,7 @@ namespace Miteren.Tools
                 FreeConsole();
                 isOpen = false;
             }
-            if(loginited)
+            if(logInitialized)
             {
                 // Flushes pending file output; call this on shutdown, or the last entries may be
                 // lost.
@@ -110,7 +110,7 @@ namespace Miteren.Tools
                     Console.WriteLine(msg);
                     Console.ForegroundColor = ConsoleColor.White;
                 }
-                if(loginited)
+                if(logInitialized)
                 {
                     Log.Information(msg ?? "");
                 }
@@ -132,7 +132,7 @@ namespace Miteren.Tools
                     Console.WriteLine(msg);
                     Console.ForegroundColor = ConsoleColor.White;
                 }
-                if (loginited)
+                if (logInitialized)
                 {
                     // The file entry uses Information level like WriteLine; only the console line
                     // carries the error prefix.

@@ -54,7 +54,7 @@ namespace Miteren.ViewModels.Resources
             {
                 var mainWindow = (MainWindow)Application.Current.MainWindow;
                 // Acts as a toggle: a visible window is hidden, otherwise it is shown.
-                if (mainWindow.IsVisible == true)
+                if (mainWindow.IsVisible)
                 {
                     mainWindow.Hide();
                 }
